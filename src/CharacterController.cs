@@ -11,6 +11,7 @@ public class CharacterController : MonoBehaviour
     [SerializeField] private new Camera camera;
     [SerializeField] private Transform AimingTarget;
     [SerializeField] private Animator animator;
+    [SerializeField] private GameObject bullet;
 
     private const string ANI_FLOAT_FORWARD = "Forward";
     private const string ANI_FLOAT_RIGHT = "Right";
@@ -97,9 +98,13 @@ public class CharacterController : MonoBehaviour
 
     private void ShootLeft()
     {
+        var gun = leftAimIk.solver.transform;
+        Instantiate(bullet, gun.position, gun.rotation).GetComponent<Bullet>().type = true;
     }
 
     private void ShootRight()
     {
+        var gun = rightAimIK.solver.transform;
+        Instantiate(bullet, gun.position, gun.rotation).GetComponent<Bullet>().type = false;
     }
 }

@@ -132,6 +132,7 @@ public class Chatacter2DController : MonoBehaviour
         if (newDir != Vector3.zero && Time.time > next_walk)
         {
             audioPlay?.PlaySound("Footsteps");
+            next_walk = Time.time + 1f;
         }
 
         // Buttons are read in Update and acted on in FixedUpdate. The flags carry the held state

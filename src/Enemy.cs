@@ -181,23 +181,29 @@ public class Enemy : MonoBehaviour
     {
         Debug.Log("DieAsActor()");
 
-        var efx = Instantiate(blood);
+        var efx = Instantiate(blood, transform.position, transform.rotation);
         efx.GetComponent<ParticleSystem>().Play(); StartCoroutine(DestoryLater(10, efx));
 
         audioPlay.PlaySound("yell1");
 
         this.HitStop(0.1f);
+        renderer.sprite = enemy1DeathSprite;
+        rigi.velocity = Vector2.zero;
+        enabled = false;
     }
     private void DieAsTerrorism()
     {
         Debug.Log("DieAsTerrorism()");
-        var efx = Instantiate(blood);
+        var efx = Instantiate(blood, transform.position, transform.rotation);
         efx.GetComponent<ParticleSystem>().Play();
         StartCoroutine(DestoryLater(10, efx));
 
         audioPlay.PlaySound("yell1");
 
         this.HitStop(0.1f);
+        renderer.sprite = enemy2DeathSprite;
+        rigi.velocity = Vector2.zero;
+        enabled = false;
     }
 
     private void GoodActed()

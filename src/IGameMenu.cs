@@ -5,6 +5,9 @@ public interface IGameMenu
 {
     void Hide();
     void Show();
+    /// <summary>
+    /// Called for the back input; each menu decides what back means.
+    /// </summary>
     void OnBackPressed();
     void OpenMenu(params object[] args);
 }

@@ -8,15 +8,19 @@ public class InGameMenu : MenuBase<InGameMenu>, IInGameMenu
 {
     [SerializeField] private Image leftBullet;
     [SerializeField] private Image rightBullet;
+    [SerializeField] private Image hpBar;
+    [SerializeField] private Image actingBar;
 
 
     public void UpdateActingValue(float act)
     {
+        actingBar.fillAmount = act;
     }
 
 
     public void UpdateHP(float hp)
     {
+        hpBar.fillAmount = hp;
     }
 
 

@@ -18,3 +18,61 @@ public abstract class MenuBase : MonoBehaviour, IGameMenu
 
     public abstract void OpenMenu(params object[] args);
 }
+
+/// <summary>
+/// A menu with one instance at a time, opened and closed through MenuManager.
+/// </summary>
+public abstract class MenuBase<T> : MenuBase where T : MenuBase<T>
+{
+    public static T Instance { get; private set; }
+
+    protected virtual void Awake()
+    {
+        Instance = (T)this;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        Instance = null;
+    }
+
+    public static void Open(params object[] args)
+    {
+        if (Instance == null)
+            MenuManager.Singleton.CreateInstance<T>();
+        else
+            Instance.Show();
+
+        MenuManager.Singleton.OpenMenu(Instance);
+        Instance.OnMenuOpen(args);
+    }
+
+    protected virtual void OnMenuOpen(params object[] args)
+    {
+    }
+
+    public static void Close()
+    {
+        MenuManager.Singleton.CloseMenu(Instance);
+    }
+
+    public override void Show()
+    {
+        gameObject.SetActive(true);
+    }
+
+    public override void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+
+    public override void OpenMenu(params object[] args)
+    {
+        Open(args);
+    }
+
+    public override void OnBackPressed()
+    {
+        Close();
+    }
+}

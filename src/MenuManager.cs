@@ -137,6 +137,7 @@ public class MenuManager : MonoBehaviour
         {
             Destroy(item.gameObject);
         }
+        m_OpeningMenuStack.Clear();
     }
 
     public void CloseTopMenu(MenuBase m)
