@@ -11,6 +11,7 @@ public static class Program
     public static void Main(string[] args)
     {
         IScene scene = args.FirstOrDefault() == "3d" ? new Scene3D() : new Scene2D();
+        Engine.Run(1); // the scene's first frame runs as it loads, before any input
         for (string line; (line = Console.ReadLine()) != null;)
         {
             var answer = Command(scene, line.Split(' ', StringSplitOptions.RemoveEmptyEntries));

@@ -58,7 +58,8 @@ public interface IScene
 public class Scene2D : IScene
 {
     public readonly MenuManager Manager;
-    public readonly GameObject Player, BulletPrefab, Blood, Feets, LeftGun, RightGun;
+    public readonly GameObject Player, BulletPrefab, Feets, LeftGun, RightGun;
+    readonly GameObject Blood;
     public readonly Camera Camera;
     public readonly Rigidbody2D Body;
     public readonly AudioSource Audio;

@@ -48,10 +48,9 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++)
             {
                 Time.real += 0.02;
-                Time.deltaTime = 0.02f * Time.timeScale;
-                Time.scaled += Time.deltaTime;
+                Time.scaled += 0.02 * Time.timeScale;
                 foreach (var g in Live()) Wake(g);
-                for (fixedDue += Time.deltaTime; fixedDue > 0.02 - 1e-6; fixedDue -= 0.02)
+                for (fixedDue += 0.02 * Time.timeScale; fixedDue > 0.02 - 1e-6; fixedDue -= 0.02)
                 {
                     Time.fixedScaled += 0.02;
                     Send("FixedUpdate");
@@ -178,9 +177,9 @@ namespace UnityEngine
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var root = Clone(source, parent, map);
             root.name = source.name + "(Clone)";
-            foreach (var pair in map)
-                for (var t = pair.Key.GetType(); pair.Key is Component && !(pair.Key is Transform) && t != typeof(Component); t = t.BaseType)
-                    foreach (var f in t.GetFields(Declared)) f.SetValue(pair.Value, Map(f.GetValue(pair.Key), map));
+            foreach (var (from, to) in map.Where(pair => pair.Key is Component && !(pair.Key is Transform)))
+                for (var t = from.GetType(); t != typeof(Component); t = t.BaseType)
+                    foreach (var f in t.GetFields(Declared)) f.SetValue(to, Map(f.GetValue(from), map));
             if (wake) Wake(root);
             return (T)map[original];
         }
@@ -237,9 +236,7 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float time => (float)scaled;
         public static float fixedTime => (float)fixedScaled;
-        public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime => 0.02f;
-        public static float realtimeSinceStartup => (float)real;
     }
 
     public static class Input
