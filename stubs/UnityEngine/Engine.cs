@@ -49,7 +49,7 @@ namespace UnityEngine
             {
                 Time.real += 0.02;
                 Time.scaled += 0.02 * Time.timeScale;
-                foreach (var g in Live()) Wake(g);
+                foreach (var g in Live().Where(g => g.transform.parent is null)) Wake(g);
                 for (fixedDue += 0.02 * Time.timeScale; fixedDue > 0.02 - 1e-6; fixedDue -= 0.02)
                 {
                     Time.fixedScaled += 0.02;
