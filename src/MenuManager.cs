@@ -71,9 +71,7 @@ public class MenuManager : MonoBehaviour
                 {
                     if (menuBelow != null)
                     {
-                        // A menu below is hidden only if it also disables menus underneath;
-                        // otherwise it stays active.
-                        menuBelow.gameObject.SetActive(!menuBelow.DisableMenusUnderneath);
+                        menuBelow.gameObject.SetActive(false);
                     }
                 }
             }
