@@ -147,7 +147,7 @@ public class Enemy : MonoBehaviour
     {
 
         // The object must be tagged "Bullet" and carry a Bullet component.
-        if (collision.gameObject.tag == "Bullet")
+        if (collision.gameObject.tag == Util.TAG_BULLET)
         {
             var isRealBullet = collision.gameObject.GetComponent<Bullet>().type;
 
