@@ -276,7 +276,7 @@ public class Chatacter2DController : MonoBehaviour
             //UI update
             leftBulletLeft--;
             // The menu gets the fraction left in the magazine: 4 of 6 gives about 0.67.
-            MenuBase<InGameMenu>.Instance?.UpdateLeftBullet(leftBulletLeft <= 0 ? 0 : (float)leftBulletLeft / (float)leftMagazineSize);
+            MenuBase<InGameMenu>.Instance?.UpdateLeftBullet(leftBulletLeft <= 0 ? 0 : (float)leftBulletLeft / leftMagazineSize);
             //SFX & VFX
             try
             {
@@ -323,7 +323,7 @@ public class Chatacter2DController : MonoBehaviour
             go.GetComponent<Bullet>().type = false;
             //UI update
             rightBulletLeft--;
-            MenuBase<InGameMenu>.Instance?.UpdateRightBullet(rightBulletLeft <= 0 ? 0 : (float)rightBulletLeft / (float)rightMagzineSize);
+            MenuBase<InGameMenu>.Instance?.UpdateRightBullet(rightBulletLeft <= 0 ? 0 : (float)rightBulletLeft / rightMagzineSize);
             //SFX & VFX
             try
             {

@@ -31,8 +31,8 @@ public class MenuManager : MonoBehaviour
 
             //change resolution
             var canvasScalar = GetComponent<CanvasScaler>();
-            float aspectWidth = (float)Screen.width / canvasScalar.referenceResolution.x;
-            float aspectHeight = (float)Screen.height / canvasScalar.referenceResolution.y;
+            float aspectWidth = Screen.width / canvasScalar.referenceResolution.x;
+            float aspectHeight = Screen.height / canvasScalar.referenceResolution.y;
             // Scales against the axis that is relatively smaller. A 2560x1080 screen on a
             // 1920x1080 reference gives 1.33 > 1, so it matches height (1). Equal ratios match
             // width (0).
