@@ -122,7 +122,6 @@ public class Chatacter2DController : MonoBehaviour
         moveDirection = newDir;
         moveDirection = Vector3.Lerp(moveDirection, newDir, 0.5f);
 
-        Ray ray = camera.ScreenPointToRay(Input.mousePosition);
         Vector3 point = camera.ScreenToWorldPoint(Input.mousePosition);
         // z is forced to 0 so the aim target lies on the 2D play plane.
         point.z = 0;

@@ -58,7 +58,7 @@ public class MenuManager : MonoBehaviour
         var template = GetPrefab<T>();
         // This only spawns the menu under the manager. It enters the stack only through
         // OpenMenu(MenuBase).
-        MenuBase instance = Instantiate<T>(template, transform);
+        Instantiate(template, transform);
     }
 
     public void OpenMenu(MenuBase instance)
