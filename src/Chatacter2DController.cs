@@ -204,14 +204,14 @@ public class Chatacter2DController : MonoBehaviour
         #region gun rotate
         // Each gun aims from its own position, so both lines of fire meet at the cursor instead of
         // running parallel.
-        Vector3 direction2 = AimingTarget.position - leftGun.transform.position;
-        direction2.Normalize();
-        float angle2 = Mathf.Atan2(direction2.y, direction2.x) * Mathf.Rad2Deg;
-        leftGun.transform.rotation = Quaternion.Euler(0, 0, angle2 - 180 - 90);
-        Vector3 direction3 = AimingTarget.position - rightGun.transform.position;
-        direction3.Normalize();
-        float angle3 = Mathf.Atan2(direction3.y, direction3.x) * Mathf.Rad2Deg;
-        rightGun.transform.rotation = Quaternion.Euler(0, 0, angle3 - 180 - 90);
+        Vector3 leftGunDirection = AimingTarget.position - leftGun.transform.position;
+        leftGunDirection.Normalize();
+        float leftGunAngle = Mathf.Atan2(leftGunDirection.y, leftGunDirection.x) * Mathf.Rad2Deg;
+        leftGun.transform.rotation = Quaternion.Euler(0, 0, leftGunAngle - 180 - 90);
+        Vector3 rightGunDirection = AimingTarget.position - rightGun.transform.position;
+        rightGunDirection.Normalize();
+        float rightGunAngle = Mathf.Atan2(rightGunDirection.y, rightGunDirection.x) * Mathf.Rad2Deg;
+        rightGun.transform.rotation = Quaternion.Euler(0, 0, rightGunAngle - 180 - 90);
         #endregion
         #region shoot
         // Fire timers stop at the fire interval, so no extra shots build up. With 0.5 s and 0.02 s
@@ -350,9 +350,9 @@ public class Chatacter2DController : MonoBehaviour
         }
     }
 
-    IEnumerator StopParticleSysInADelay(float duration, ParticleSystem[] gos)
+    IEnumerator StopParticleSysInADelay(float duration, ParticleSystem[] particles)
     {
         yield return new WaitForSecondsRealtime(duration);
-        foreach (var i in gos) i.Stop();
+        foreach (var i in particles) i.Stop();
     }
 }
